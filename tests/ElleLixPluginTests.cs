@@ -136,15 +136,15 @@ public sealed class ElleLixPluginTests : IDisposable
     {
         WriteDrills(Example);
         StartServer();
+        // Reactive, so that no leash puts the bot back.
+        Say("!drillmode reactive");
         Say("!drill 1");
         Wait(1.1f);
 
         Assert.Contains("WON — 1W / 0L", Shows(() => GameServer.Kill(Bot)));
         Wait(1.5f);
-        Assert.Equal(AttackerSpot, At(Bot));
+        Assert.Equal((VictimSpot, AttackerSpot), (At(_person), At(Bot)));
         Assert.Contains("LOST — 1W / 1L", Shows(() => GameServer.Kill(_person)));
-        Wait(1.5f);
-        Assert.Equal(VictimSpot, At(_person));
     }
 
     [Fact]
@@ -220,12 +220,13 @@ public sealed class ElleLixPluginTests : IDisposable
         Assert.Contains("> bot_kick", stopped);
         Assert.Contains("Drill stopped. Score this session: 1W / 1L.", stopped);
 
+        // A session with no fight is not written; a map change writes the running one.
+        Say("!drill 2");
+        Say("!stopdrill");
         Say("!drill 2");
         Wait(0.3f);
         GameServer.Kill(Bot);
         Say("!drillmap de_mirage");
-        Say("!drill 1");
-        Say("!stopdrill");
 
         var path = Path.Combine(_game, "csgo", "addons", "sellerex", "results", "pending-results.json");
         Assert.Equal(

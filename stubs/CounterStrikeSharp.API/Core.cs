@@ -1,5 +1,6 @@
 // Stand-in for CounterStrikeSharp's core types: the plug-in base class, the players, their pawns and
 // the game events, kept by the in-memory server of Server.cs.
+using System.Globalization;
 using CounterStrikeSharp.API.Modules.Timers;
 using CounterStrikeSharp.API.Modules.Utils;
 using Microsoft.Extensions.Logging;
@@ -101,6 +102,7 @@ public sealed class CCSPlayerController
         PlayerName = playerName;
         IsBot = isBot;
         Team = team;
+        PlayerPawn = new(new CCSPlayerPawn(playerName));
     }
 
     public string PlayerName { get; }
@@ -111,7 +113,7 @@ public sealed class CCSPlayerController
 
     public CsTeam Team { get; set; }
 
-    public CHandle<CCSPlayerPawn> PlayerPawn { get; } = new(new CCSPlayerPawn());
+    public CHandle<CCSPlayerPawn> PlayerPawn { get; }
 
     // The items the player holds.
     public IReadOnlyList<string> Items => _items;
@@ -126,9 +128,9 @@ public sealed class CCSPlayerController
 }
 
 /// <summary>
-/// A player's body in the world.
+/// A player's body in the world; where it is moved to shows on the server console.
 /// </summary>
-public sealed class CCSPlayerPawn
+public sealed class CCSPlayerPawn(string playerName)
 {
     public bool IsValid { get; internal set; } = true;
 
@@ -143,5 +145,7 @@ public sealed class CCSPlayerPawn
     {
         AbsOrigin = position ?? AbsOrigin;
         AbsRotation = angles ?? AbsRotation;
+        Server.PrintToConsole(string.Create(CultureInfo.InvariantCulture,
+            $"{playerName} is at {AbsOrigin.X} {AbsOrigin.Y} {AbsOrigin.Z}, facing {AbsRotation.X} {AbsRotation.Y}"));
     }
 }
