@@ -57,6 +57,9 @@ public sealed class ElleLixPluginTests : IDisposable
         return (origin.X, origin.Y, origin.Z);
     }
 
+    private JsonArray Results() => JsonNode.Parse(File.ReadAllText(
+        Path.Combine(_game, "csgo", "addons", "sellerex", "results", "pending-results.json")))!.AsArray();
+
     [Fact]
     public void StartLoadsTheNewestFileAndReloadReadsTheFolderAgain()
     {
@@ -204,6 +207,16 @@ public sealed class ElleLixPluginTests : IDisposable
         Assert.Contains("> bot_add_t FLTwitchy", Say("!drill 2"));
         Say("!drilledge harder");
         Assert.Contains("> bot_add_t FLHarder", Say("!drill 1"));
+
+        // Restarting the same drill against another opponent logs each opponent's score apart.
+        Wait(0.3f);
+        GameServer.Kill(Bot);
+        Say("!drilledge easier");
+        Say("!drill 1");
+        Wait(0.3f);
+        GameServer.Kill(Bot);
+        Say("!stopdrill");
+        Assert.Equal(new[] { "harder 1", "easier 1" }, Results().Select(result => $"{result!["botVariant"]} {result["wins"]}"));
     }
 
     [Fact]
@@ -228,10 +241,8 @@ public sealed class ElleLixPluginTests : IDisposable
         GameServer.Kill(Bot);
         Say("!drillmap de_mirage");
 
-        var path = Path.Combine(_game, "csgo", "addons", "sellerex", "results", "pending-results.json");
         Assert.Equal(
             new[] { "dust2-long-a de_dust2 stock 1 1", "dust2-mid-doors de_dust2 stock 1 0" },
-            JsonNode.Parse(File.ReadAllText(path))!.AsArray()
-                .Select(result => $"{result!["drillId"]} {result["map"]} {result["botVariant"]} {result["wins"]} {result["losses"]}"));
+            Results().Select(result => $"{result!["drillId"]} {result["map"]} {result["botVariant"]} {result["wins"]} {result["losses"]}"));
     }
 }

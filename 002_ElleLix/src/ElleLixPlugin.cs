@@ -376,9 +376,10 @@ public class ElleLixPlugin : BasePlugin
         }
 
         var drill = _mapDrills[index];
-        // A new index means a new session: the old score is flushed and reset. Re-running the same
-        // drill number keeps the running score and the session start time.
-        var restartingFromStopped = index != _activeDrillIndex;
+        // A new index or a new opponent variant means a new session: the old score is flushed and
+        // reset, so each result is logged under the bot it was scored against. Re-running the same
+        // drill number against the same variant keeps the running score and the session start time.
+        var restartingFromStopped = index != _activeDrillIndex || VariantFromBotName(CalibratedBotName()) != _sessionVariant;
         _activeDrillIndex = index;
         if (restartingFromStopped)
         {
