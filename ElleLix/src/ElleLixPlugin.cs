@@ -379,9 +379,9 @@ public class ElleLixPlugin : BasePlugin
         // A new index or a new opponent variant means a new session: the old score is flushed and
         // reset, so each result is logged under the bot it was scored against. Re-running the same
         // drill number against the same variant keeps the running score and the session start time.
-        var restartingFromStopped = index != _activeDrillIndex || VariantFromBotName(CalibratedBotName()) != _sessionVariant;
+        var startsNewSession = index != _activeDrillIndex || VariantFromBotName(CalibratedBotName()) != _sessionVariant;
         _activeDrillIndex = index;
-        if (restartingFromStopped)
+        if (startsNewSession)
         {
             FlushSessionResult();
             _playerWins = 0;
@@ -408,7 +408,7 @@ public class ElleLixPlugin : BasePlugin
             _matchedVariantIndex++;
         }
 
-        if (restartingFromStopped)
+        if (startsNewSession)
         {
             _sessionDrill = drill;
             _sessionMap = Server.MapName;
@@ -416,7 +416,7 @@ public class ElleLixPlugin : BasePlugin
             _sessionStartedAtMs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
         }
 
-        if (restartingFromStopped)
+        if (startsNewSession)
         {
             if (calibratedName != null && _drillFile?.BotProfile is { } calibration)
             {
@@ -542,8 +542,7 @@ public class ElleLixPlugin : BasePlugin
             return HookResult.Continue;
         }
 
-        // Any bot death counts as a win and any human death as a loss; the shown code does not
-        // check who the killer was.
+        // Any bot death counts as a win and any human death as a loss; the killer is not checked.
         if (victim.IsBot)
         {
             _playerWins++;
